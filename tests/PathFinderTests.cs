@@ -37,7 +37,7 @@ namespace AStar.Tests
         [Fact]
         public void StartDrawsAFrameAndFindsThePathFromTheCorner()
         {
-            game.RunOneFrame();
+            // The constructor ran the frame: Initialize, content, Update and Draw.
             Assert.NotNull(game.font12);
 
             Assert.Equal(20 * 20, pathFinder.pathTiles.Length);
