@@ -114,6 +114,11 @@ namespace AStar
             MaintainHeapProperty(BACKWARD);
         }
 
+        public void Update() //na het verlagen van een Total in de heap
+        {
+            MaintainHeapProperty(BACKWARD);
+        }
+
         private int Length()
         {
             return values.Count;

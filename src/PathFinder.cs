@@ -156,8 +156,8 @@ namespace AStar
                     {
                         int node = nodes[i];
 
-                        // A tile's cost is set only the first time it is discovered and is never
-                        // lowered later, so a cheaper route found afterwards does not replace it.
+                        // A tile still in the open heap that is reached more cheaply gets the
+                        // lower cost and the new previous link below.
                         if (!open.Contains(pathTiles[node]) && !closed.Contains(node))
                         {
                             // Each step adds the same cost, including diagonal steps, so with
@@ -169,6 +169,13 @@ namespace AStar
 
                             //OPEN -> heap PUSH
                             open.Push(pathTiles[node]);
+                        }
+                        else if (open.Contains(pathTiles[node]) && pathTiles[currentNode].cost + oneTileWalkCost < pathTiles[node].cost)
+                        {
+                            pathTiles[node].cost = pathTiles[currentNode].cost + oneTileWalkCost;
+                            pathTiles[node].previous = currentNode;
+
+                            open.Update();
                         }
                     }
                 }
@@ -205,6 +212,11 @@ namespace AStar
                             pathTiles[node].cost = pathTiles[currentNode].cost + oneTileWalkCost;
                             pathTiles[node].heurestic = GetDistanceEuler(node, endIndex) * oneTileHeurCost;
 
+                            pathTiles[node].previous = currentNode;
+                        }
+                        else if (open.Contains(node) && pathTiles[currentNode].cost + oneTileWalkCost < pathTiles[node].cost)
+                        {
+                            pathTiles[node].cost = pathTiles[currentNode].cost + oneTileWalkCost;
                             pathTiles[node].previous = currentNode;
                         }
                     }

@@ -66,16 +66,26 @@ namespace AStar.Tests
             AssertSteps(path, false);
         }
 
-        [Fact]
-        public void DiagonalPathCutsAcrossAnOpenGrid()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void DiagonalPathCutsAcrossAnOpenGrid(bool useHeap)
         {
             OpenGrid();
-            pathFinder.useHeap = false;
+            pathFinder.useHeap = useHeap;
 
             int[] path = pathFinder.GetPath(new Vector2(0, 0), new Vector2(10, 8), true);
 
             // 8 diagonal steps and 2 straight ones, where straight steps alone take 18.
             Assert.Equal(11, path.Length);
+            AssertSteps(path, true);
+
+            // Round a wall at (1,1)..(1,3) some tiles are first reached the long way; the cheaper
+            // route found later must replace it, giving the 6 steps down the left edge.
+            for (int y = 1; y <= 3; y++)
+                pathFinder.pathTiles[pathFinder.XYtoIndex(1, y)].walkable = false;
+            path = pathFinder.GetPath(new Vector2(0, 0), new Vector2(3, 6), true);
+            Assert.Equal(7, path.Length);
             AssertSteps(path, true);
         }
 
