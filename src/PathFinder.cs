@@ -120,11 +120,11 @@ namespace AStar
             int startIndex = XYtoIndex((int)start.X, (int)start.Y);
             int endIndex = XYtoIndex((int)end.X, (int)end.Y);
 
-            // If either end is forest, no search runs and the two-element array is returned, so
-            // the draw code still marks both endpoints.
+            // If either end is forest, no search runs and the two-element array is returned, end
+            // first like a found path, so the draw code still marks both endpoints.
             if (!pathTiles[startIndex].walkable || !pathTiles[endIndex].walkable)
             {
-                return new[] { startIndex, endIndex };
+                return new[] { endIndex, startIndex };
             }
 
             // -1 also stops the backtrack below when a tile never got a previous link.
@@ -359,9 +359,9 @@ namespace AStar
                 Texture2D texture = flagTexture;
 
                 if (i == 0)
-                    texture = startTexture;
-                else if (i == pathBlue.Length-1)
                     texture = endTexture;
+                else if (i == pathBlue.Length-1)
+                    texture = startTexture;
 
                 // Semi-transparent blue tint lets the tile underneath show through the flag.
                 game.spriteBatch.Draw(texture, new Rectangle((int)vector.X, (int)vector.Y, (int)measure.X, (int)measure.Y), new Color(0, 0, 255, 128));
@@ -375,9 +375,9 @@ namespace AStar
                 Texture2D texture = flagTexture;
 
                 if (i == 0)
-                    texture = startTexture;
-                else if (i == pathRed.Length - 1)
                     texture = endTexture;
+                else if (i == pathRed.Length - 1)
+                    texture = startTexture;
 
                 game.spriteBatch.Draw(texture, new Rectangle((int)vector.X, (int)vector.Y, (int)measure.X, (int)measure.Y), new Color(255, 255, 255, 128));
             }

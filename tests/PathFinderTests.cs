@@ -96,10 +96,10 @@ namespace AStar.Tests
             int end = pathFinder.XYtoIndex(3, 3);
 
             pathFinder.pathTiles[end].walkable = false;
-            Assert.Equal(new[] { 0, end }, pathFinder.GetPath(new Vector2(0, 0), new Vector2(3, 3), true));
+            Assert.Equal(new[] { end, 0 }, pathFinder.GetPath(new Vector2(0, 0), new Vector2(3, 3), true));
             pathFinder.pathTiles[end].walkable = true;
             pathFinder.pathTiles[0].walkable = false;
-            Assert.Equal(new[] { 0, end }, pathFinder.GetPath(new Vector2(0, 0), new Vector2(3, 3), true));
+            Assert.Equal(new[] { end, 0 }, pathFinder.GetPath(new Vector2(0, 0), new Vector2(3, 3), true));
 
             // A wall down column 10 cuts the grid in two; neither edge may wrap onto the next row.
             pathFinder.pathTiles[0].walkable = true;
