@@ -243,9 +243,8 @@ namespace AStar
             // Draw chooses textures based on this order.
             path.Add(startIndex);
 
-            // TimeSpan.Milliseconds is only the milliseconds part of the span, so a search taking
-            // 1.2 s shows 200.
-            milliseconds = (DateTime.Now - time).Milliseconds;
+            // TotalMilliseconds counts whole seconds too, so a search taking 1.2 s shows 1200.
+            milliseconds = (int)(DateTime.Now - time).TotalMilliseconds;
             return path.ToArray();
         }
 
