@@ -80,9 +80,10 @@ namespace AStar
 
                 int tileClicked = pathFinder.XYtoIndex((int)newX, (int)newY);
 
-                // The index is range-checked but not the column, so a click right of the last full
-                // column can map onto the next row.
-                if (!(tileClicked >= pathFinder.Width * pathFinder.Height || tileClicked < 0))
+                // Integer division rounds a small negative pixel up to 0, so the pixel itself is
+                // checked for that; the column is checked so a click right of the grid can't map
+                // onto the next row.
+                if (!(tileClicked >= pathFinder.Width * pathFinder.Height || tileClicked < 0 || mouse.X < 0 || mouse.Y < 0 || newX >= pathFinder.Width))
                 {
                     if (changingStart)
                         startPosition = new Vector2(newX, newY);
