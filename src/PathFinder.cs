@@ -170,7 +170,7 @@ namespace AStar
                             //OPEN -> heap PUSH
                             open.Push(pathTiles[node]);
                         }
-                        else if (open.Contains(pathTiles[node]) && pathTiles[currentNode].cost + oneTileWalkCost < pathTiles[node].cost)
+                        else if (pathTiles[currentNode].cost + oneTileWalkCost < pathTiles[node].cost && open.Contains(pathTiles[node]))
                         {
                             pathTiles[node].cost = pathTiles[currentNode].cost + oneTileWalkCost;
                             pathTiles[node].previous = currentNode;
@@ -214,7 +214,7 @@ namespace AStar
 
                             pathTiles[node].previous = currentNode;
                         }
-                        else if (open.Contains(node) && pathTiles[currentNode].cost + oneTileWalkCost < pathTiles[node].cost)
+                        else if (pathTiles[currentNode].cost + oneTileWalkCost < pathTiles[node].cost && open.Contains(node))
                         {
                             pathTiles[node].cost = pathTiles[currentNode].cost + oneTileWalkCost;
                             pathTiles[node].previous = currentNode;
