@@ -60,10 +60,7 @@ namespace AStar
 
         protected override void Update(GameTime gameTime)
         {
-            GamePadState state = GamePad.GetState(PlayerIndex.One);
-            GamePadButtons lol = state.Buttons;
-
-            if (lol.Back == ButtonState.Pressed)
+            if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
                 Exit();
 
             MouseState mouse = Mouse.GetState();
@@ -72,7 +69,7 @@ namespace AStar
             {
                 // Holding the right button searches with diagonal moves allowed; the left button
                 // allows only straight moves.
-                bool testBool = mouse.RightButton == ButtonState.Pressed;
+                bool allowDiagonal = mouse.RightButton == ButtonState.Pressed;
                 // Integer division snaps the mouse pixel to a tile column or row before the float
                 // conversion.
                 float newX = mouse.X / pathFinder.gridSize;
@@ -94,7 +91,7 @@ namespace AStar
                     // Mouse-driven searches always use the list-based search, whichever value the
                     // field had before.
                     pathFinder.useHeap = false;
-                    pathFinder.pathBlue = pathFinder.GetPath(startPosition, endPosition, testBool);
+                    pathFinder.pathBlue = pathFinder.GetPath(startPosition, endPosition, allowDiagonal);
                 }
             }
 
