@@ -353,7 +353,6 @@ namespace AStar
             for (int i = 0; i < pathBlue.Length; i++)
             {
                 Vector2 vector = IndextoXY(pathBlue[i]) * gridSize;
-                Vector2 measure = new Vector2(gridSize);
 
                 Texture2D texture = flagTexture;
 
@@ -363,13 +362,12 @@ namespace AStar
                     texture = startTexture;
 
                 // Semi-transparent blue tint lets the tile underneath show through the flag.
-                game.spriteBatch.Draw(texture, new Rectangle((int)vector.X, (int)vector.Y, (int)measure.X, (int)measure.Y), new Color(0, 0, 255, 128));
+                game.spriteBatch.Draw(texture, new Rectangle((int)vector.X, (int)vector.Y, gridSize, gridSize), new Color(0, 0, 255, 128));
             }
 
             for (int i = 0; i < pathRed.Length; i++)
             {
                 Vector2 vector = IndextoXY(pathRed[i]) * gridSize;
-                Vector2 measure = new Vector2(gridSize);
 
                 Texture2D texture = flagTexture;
 
@@ -378,7 +376,7 @@ namespace AStar
                 else if (i == pathRed.Length - 1)
                     texture = startTexture;
 
-                game.spriteBatch.Draw(texture, new Rectangle((int)vector.X, (int)vector.Y, (int)measure.X, (int)measure.Y), new Color(255, 255, 255, 128));
+                game.spriteBatch.Draw(texture, new Rectangle((int)vector.X, (int)vector.Y, gridSize, gridSize), new Color(255, 255, 255, 128));
             }
 
             game.spriteBatch.End();
